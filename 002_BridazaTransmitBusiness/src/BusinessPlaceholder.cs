@@ -1,0 +1,9 @@
+namespace Bridaza.Transmit.Business
+{
+    /// <summary>
+    /// Empty type with no members.
+    /// </summary>
+    public class BusinessPlaceholder
+    {
+    }
+}
