@@ -14,7 +14,7 @@ namespace Bridaza.Transmit.Business
     /// Front-end operations: registers message systems, schedules config reloads and error log
     /// uploads, and drives the auto-update flag file.
     /// </summary>
-    public class MainFrameBiz
+    public class MainFrameBiz : MessageProductedBase
     {
         private static Log4netHelper log = Log4netHelper.GetLog4netHelper(typeof(MainFrameBiz));
 
@@ -28,12 +28,16 @@ namespace Bridaza.Transmit.Business
         /// </summary>
         public void initSystemTransferMonitors()
         {
+            // The monitors' messages are handed on to this object's listeners, once per object.
+            TransferMonitorManageModel.GetSingletonInstance().MessageProducted -= monitorModel_MessageProducted;
+            TransferMonitorManageModel.GetSingletonInstance().MessageProducted += monitorModel_MessageProducted;
+
             Dictionary<ConfigNames, Object> configDictionary = ConfigHelper.getConfig();
             if (configDictionary == null)
             {
                 return;
             }
-            var messageConfigList = (List<MessageInfo>)configDictionary[ConfigNames.messageConfigList];
+            var messageConfigList = (List<MessageInfo>)configDictionary[ConfigNames.LIST_MESSAGE_TYPE_INFO];
             TransferMonitorBiz tmBiz = new TransferMonitorBiz();
             var ttModel = tmBiz.GetMonitorManageInstance();
             //添加实例
@@ -51,19 +55,25 @@ namespace Bridaza.Transmit.Business
                 // The default is in milliseconds (10 s) even though the name says seconds; a
                 // configured value is converted from seconds by multiplying by 1000.
                 int updateIntervalSecond = 10000;
-                // The indexer throws if the AutoUpdateInterval key is absent; only a null value
+                // The indexer throws if the INT_AUTO_UPDATE_FREQ key is absent; only a null value
                 // falls back to the default.
-                if (configDictionary[ConfigNames.AutoUpdateInterval] != null)
+                if (configDictionary[ConfigNames.INT_AUTO_UPDATE_FREQ] != null)
                 {
-                    updateIntervalSecond = ((int)configDictionary[ConfigNames.AutoUpdateInterval]) * 1000;
+                    updateIntervalSecond = ((int)configDictionary[ConfigNames.INT_AUTO_UPDATE_FREQ]) * 1000;
                 }
-                // The timer is created but not started here; AutoUpdateTimerProcess stops it once
-                // a final state is reached.
+                // The timer starts once created; AutoUpdateTimerProcess stops it once a final
+                // state is reached.
                 autoUpdateTimer = new System.Timers.Timer();
                 autoUpdateTimer.Elapsed += new System.Timers.ElapsedEventHandler(AutoUpdateTimerProcess);
                 // A configured 0 becomes one hour (3,600,000 ms).
                 autoUpdateTimer.Interval = updateIntervalSecond == 0 ? 1000 * 3600 : updateIntervalSecond;
+                autoUpdateTimer.Start();
             }
+        }
+
+        private void monitorModel_MessageProducted(object sender, MessageProductedEventArgs e)
+        {
+            OnMessageProducted(sender, e);
         }
 
         /// <summary>
@@ -77,7 +87,7 @@ namespace Bridaza.Transmit.Business
             int updateIntervalSecond = 60;
             if (configDictionary != null)
             {
-                updateIntervalSecond = (int)configDictionary[ConfigNames.ConfigUpdateInterval];
+                updateIntervalSecond = (int)configDictionary[ConfigNames.INT_PARAMETER_PULL_INTERVAL];
             }
 
             // Interval is in seconds from config, so 60 gives 60,000 ms; a value of 0 makes the
@@ -100,7 +110,7 @@ namespace Bridaza.Transmit.Business
 
             if (configDictionary != null)
             {
-                int updateIntervalSecond = (int)configDictionary[ConfigNames.ConfigUpdateInterval];
+                int updateIntervalSecond = (int)configDictionary[ConfigNames.INT_PARAMETER_PULL_INTERVAL];
                 configTimer.Interval = updateIntervalSecond * 1000;
             }
 
@@ -120,8 +130,8 @@ namespace Bridaza.Transmit.Business
         }
 
         /// <summary>
-        /// Uploads once right away, then repeats every 10 s while LogUploadIsValid is true in the
-        /// fresh config.
+        /// Uploads once right away, then repeats every 10 s while BOOL_IS_UPLOAD_ERROR_LOG is
+        /// true in the fresh config.
         /// </summary>
         public static void StartErrorLogUploadTask()
         {
@@ -129,7 +139,7 @@ namespace Bridaza.Transmit.Business
             Dictionary<ConfigNames, Object> configDictionary = ConfigHelper.getNewConfig();
             if (configDictionary != null)
             {
-                bool leveloutEnable = (bool)configDictionary[ConfigNames.LogUploadIsValid];
+                bool leveloutEnable = (bool)configDictionary[ConfigNames.BOOL_IS_UPLOAD_ERROR_LOG];
                 if (!leveloutEnable)
                 {
                     return;

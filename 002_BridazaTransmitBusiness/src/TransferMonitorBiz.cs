@@ -57,12 +57,12 @@ namespace Bridaza.Transmit.Business
                     try
                     {
                         //将账户信息添加到字典中
-                        configDictionary[ConfigNames.pfxPath] = account.pfxPath;
-                        configDictionary[ConfigNames.pfxPassword] = account.pfxPassword;
-                        configDictionary[ConfigNames.userName] = account.name;
-                        configDictionary[ConfigNames.passWord] = account.password;
+                        configDictionary[ConfigNames.STRING_CERT_PATH] = account.pfxPath;
+                        configDictionary[ConfigNames.STRING_CERT_PASSWORD] = account.pfxPassword;
+                        configDictionary[ConfigNames.STRING_USER_NAME] = account.name;
+                        configDictionary[ConfigNames.STRING_USER_PASSWORD] = account.password;
 
-                        var messageConfigList = (List<MessageInfo>)configDictionary[ConfigNames.messageConfigList];
+                        var messageConfigList = (List<MessageInfo>)configDictionary[ConfigNames.LIST_MESSAGE_TYPE_INFO];
                         var ttModel = GetMonitorManageInstance();
                         //添加实例
                         for (int i = 0; i < messageConfigList.Count; i++)

@@ -5,6 +5,6 @@ namespace Bridaza.Transmit.Model
         /// <summary>
         /// The order matters if values are compared or cast as numbers.
         /// </summary>
-        DEBUG, WARN, ERROR, INFO
+        DEBUG, WARN, ERROR, INFO, Smart, Warn, ParsingError
     }
 }

@@ -11,6 +11,7 @@ using System.IO;
 using System.Text;
 using System.Diagnostics;
 using System.Threading;
+using System.Runtime.CompilerServices;
 using Bridaza.Transmit.UI.Forms.ConfigForms;
 using Bridaza.Transmit.UI.Properties;
 using Bridaza.Transmit.UI.TestForm;
@@ -51,9 +52,9 @@ namespace Bridaza.Transmit.UI.Forms
                 // CurrentDeployment throws when the program is not running as a ClickOnce
                 // deployment; the catch then leaves the version text empty.
                 if (EnvironmentConfig.enviroment == "prod")
-                    ClientVersion = "v" + ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString();
+                    ClientVersion = "v" + GetDeploymentVersion();
                 else
-                    ClientVersion = EnvironmentConfig.enviroment + " - v" + ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString();
+                    ClientVersion = EnvironmentConfig.enviroment + " - v" + GetDeploymentVersion();
 
             }
             catch (Exception)
@@ -63,6 +64,16 @@ namespace Bridaza.Transmit.UI.Forms
 
 
 
+        }
+
+        /// <summary>
+        /// Kept apart so that a runtime without ClickOnce fails when this method is compiled,
+        /// inside the caller's try, rather than when the constructor is.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string GetDeploymentVersion()
+        {
+            return ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString();
         }
 
         private void MainFrameForm_Load(object sender, EventArgs e)
@@ -121,7 +132,7 @@ namespace Bridaza.Transmit.UI.Forms
                     Dictionary<ConfigNames, Object> config = ConfigHelper.getConfig();
                     if (config != null)
                     {
-                        List<MessageInfo> messageInfoList = (List<MessageInfo>)config[ConfigNames.MessagesList];
+                        List<MessageInfo> messageInfoList = (List<MessageInfo>)config[ConfigNames.LIST_MESSAGE_TYPE_INFO];
                         foreach (MessageInfo mi in messageInfoList)
                         {
                             if (mi.isUsed && mi.isUserEnabled)
@@ -499,8 +510,8 @@ namespace Bridaza.Transmit.UI.Forms
             Dictionary<ConfigNames, object> config = ConfigHelper.getConfig();
             if (config == null) return;
 
-            // The custom directory button appears only when the config enables a custom log path.
-            bool isCustomLogPath = (bool)config[ConfigNames.IsCustomLogPath];
+            // The message directory button appears only when the config allows custom directories.
+            bool isCustomLogPath = (bool)config[ConfigNames.BOOL_ALLOW_CUSTOM_DIRECTORY];
 
             this.mBtnCustomDir.Visible = isCustomLogPath;
 

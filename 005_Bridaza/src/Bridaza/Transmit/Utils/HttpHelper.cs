@@ -75,6 +75,7 @@ namespace Bridaza.Transmit.Utils
                 }
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
                 string retString = reader.ReadToEnd();
+                reader.Close();
 
                 ResultInfo resultInfo = JsonConvert.DeserializeObject<ResultInfo>(retString);
 

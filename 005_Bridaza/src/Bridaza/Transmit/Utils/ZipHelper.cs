@@ -258,11 +258,11 @@ namespace Bridaza.Transmit.Utils
         private static bool IsInsideFolder(string rootPath, string fullName)
         {
             string root = Path.GetFullPath(rootPath);
-            if (!root.EndsWith(@"\"))
-                root += @"\";
+            if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                root += Path.DirectorySeparatorChar;
             // Adding a trailing separator to both paths makes "C:\out" accept "C:\out\x" but
             // reject "C:\outer\x", and lets the root itself match.
-            string target = Path.GetFullPath(fullName) + @"\";
+            string target = Path.GetFullPath(fullName) + Path.DirectorySeparatorChar;
             return target.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using Bridaza.Transmit.Utils.Security;
 
 namespace Bridaza.Transmit.Utils.IcSign
 {
