@@ -56,6 +56,8 @@ namespace Bridaza.Transmit.AutoUpdate
             this.WindowState = FormWindowState.Minimized;//窗口状态
             this.notifyIcon.Visible = true;//通知栏图标是否可见
             this.ShowInTaskbar = false;//是否在任务栏显示
+            // Set again once shown, for runtimes (Mono) that drop a state given before the window exists.
+            this.Shown += (s, e) => this.BeginInvoke(new Action(() => this.WindowState = FormWindowState.Minimized));
 
         }
 

@@ -28,6 +28,8 @@ namespace Bridaza.Transmit.AutoUpdate
                 return;
             }
 
+            log4net.Config.XmlConfigurator.Configure();
+
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 

@@ -117,7 +117,7 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 		static ConfigHelper()
 		{
 			ConfigHelper.MainUpdatePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			ConfigHelper.MainProcessPath = Path.GetFullPath(ConfigHelper.MainUpdatePath + "\\..") + "\\";
+			ConfigHelper.MainProcessPath = Path.GetFullPath(ConfigHelper.MainUpdatePath + "\\..") + Path.DirectorySeparatorChar;
 			ConfigHelper.AutoUpdateConfigPath = ConfigHelper.MainUpdatePath + "\\Config\\AutoUpdateConfig.xml";
 			ConfigHelper.ConfigFileName = "VersionInfo.xml";
 			ConfigHelper.LocalConfigFilePath = ConfigHelper.MainUpdatePath + "\\" + ConfigHelper.ConfigFileName;
@@ -473,6 +473,7 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.XmlResolver = null;
 			xmlDocument.Load(responseStream);
+			httpWebResponse.Close();
 			return xmlDocument;
 		}
 
