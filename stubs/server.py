@@ -57,7 +57,10 @@ def login_ok(name, encrypted):
     with open(os.path.join(DATA, acc["cert"]), "rb") as f:
         numbers = x509.load_pem_x509_certificate(f.read()).public_key().public_numbers()
     size = (numbers.n.bit_length() + 7) // 8
-    block = pow(int.from_bytes(base64.b64decode(encrypted), "big"), numbers.e, numbers.n).to_bytes(size, "big")
+    try:
+        block = pow(int.from_bytes(base64.b64decode(encrypted), "big"), numbers.e, numbers.n).to_bytes(size, "big")
+    except ValueError:
+        return False
     if block[:2] != b"\x00\x01" or b"\x00" not in block[2:]:
         return False
     return block[block.index(b"\x00", 2) + 1:].decode("utf-8", "replace") == acc["password"]

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Bridaza.Transmit.Model;
+using Bridaza.Transmit.UI.Forms.ConfigForms;
 using Bridaza.Transmit.Utils;
 using Xunit;
 
@@ -34,6 +35,24 @@ namespace Bridaza.Transmit.Tests
             CustomDirectionItem other = Folders(@"d:\b");
             other.failBoxPath = @"C:\A";
             Assert.True(Folders(@"c:\a").IsCrossWith(other));
+        }
+
+        [Fact]
+        public void DirectoryScreenRefusesIncompleteSameOrCrossingFolders()
+        {
+            CustomDirectionItem a = Folders("/data/a");
+            CustomDirectionItem b = Folders("/data/b");
+            a.sysTitle = "a";
+            b.sysTitle = "b";
+            List<CustomDirectionItem> items = new List<CustomDirectionItem> { a, b };
+            Assert.Null(DirectorySetting.CheckDirectories(items));
+
+            b.tempBoxPath = "";
+            Assert.Equal("[b]的五个目录都必须填写。", DirectorySetting.CheckDirectories(items));
+            b.tempBoxPath = b.inBoxPath;
+            Assert.Equal("[b]的五个目录不能相同。", DirectorySetting.CheckDirectories(items));
+            b.tempBoxPath = a.inBoxPath;
+            Assert.Equal("[a]与[b]的目录交叉。", DirectorySetting.CheckDirectories(items));
         }
 
         [Fact]

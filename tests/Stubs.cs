@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Timers;
 using Bridaza.Transmit.Configuration;
 using Bridaza.Transmit.Model;
+using Bridaza.Transmit.UI.WebService.EdiRecv;
 using Bridaza.Transmit.Utils;
 using Xunit;
 
@@ -20,6 +22,13 @@ namespace Bridaza.Transmit.Tests
     static class Stubs
     {
         public static readonly string Data = Environment.GetEnvironmentVariable("STUB_DATA");
+
+        static Stubs()
+        {
+            // The web-service clients read their addresses before the first client is built (see
+            // enteTransportRecvFilesService); here that is before any test builds one.
+            RuntimeHelpers.RunClassConstructor(typeof(enteTransportRecvFilesService).TypeHandle);
+        }
 
         public const string User = "demo";
         public const string Password = "demo1234";

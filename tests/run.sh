@@ -23,4 +23,4 @@ for port in 81 18091 18092 18093; do
   for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
 done
 
-xvfb-run -a dotnet test tests/Bridaza.Transmit.Tests.csproj --no-build
+xvfb-run -a dotnet test tests/Bridaza.Transmit.Tests.csproj --no-build "$@"

@@ -102,7 +102,7 @@ namespace Bridaza.Transmit.UI
                                 // disposed right after. The refetch, download and confirm calls
                                 // below still use this same disposed instance.
                                 webServiceRecv = new enteTransportRecvFilesService();
-                                waitDownloadResponse = webServiceRecv.waitDownloadList(enteLoginInfo, null);
+                                waitDownloadResponse = webServiceRecv.waitDownloadList(enteLoginInfo, filter);
                                 webServiceRecv.Dispose();
                                 tryCountCurr = 0;
                                 item.EnqueueProcessMessage("列表拉取响应：{0},{1},{2}",
@@ -199,8 +199,8 @@ namespace Bridaza.Transmit.UI
                     while (item.UnprocessCount > item.ProcessCount && item.IsRunning && !item.IsTryStopping && !item.IsServerTryStopping)
                     {
                         // Once the local list is empty but the expected count is not yet reached,
-                        // the list is fetched again. This refetch passes the project and
-                        // message-type filter, while the first fetch passes null.
+                        // the list is fetched again with the same project and message-type
+                        // filter.
                         if (currDownloadFileList.Count == 0)
                         {
                             try
