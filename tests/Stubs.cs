@@ -9,6 +9,7 @@ using System.Timers;
 using Bridaza.Transmit.Configuration;
 using Bridaza.Transmit.Model;
 using Bridaza.Transmit.UI.WebService.EdiRecv;
+using Bridaza.Transmit.UI.WebService.EdiSend;
 using Bridaza.Transmit.Utils;
 using Xunit;
 
@@ -28,6 +29,7 @@ namespace Bridaza.Transmit.Tests
             // The web-service clients read their addresses before the first client is built (see
             // enteTransportRecvFilesService); here that is before any test builds one.
             RuntimeHelpers.RunClassConstructor(typeof(enteTransportRecvFilesService).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(enteTransportSendFilesService).TypeHandle);
         }
 
         public const string User = "demo";

@@ -12,6 +12,10 @@ sed -i "s#/tmp/message_home#$work/message_home#" "$STUB_DATA/config.json"
 bash stubs/make-keys.sh demo pfx12345 "$STUB_DATA"
 
 dotnet build Bridaza.sln
+# the IC-card library stand-in, beside the tests and beside the main program
+for dir in tests/bin/Debug/net48 004_BridazaTransmitUI/bin/Debug; do
+  gcc -shared -fPIC -o "$dir/libSPSecureAPI.so" stubs/SPSecureAPI.c
+done
 
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null; rm -rf "$work"' EXIT
@@ -23,4 +27,4 @@ for port in 81 18091 18092 18093; do
   for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
 done
 
-xvfb-run -a dotnet test tests/Bridaza.Transmit.Tests.csproj --no-build "$@"
+LD_LIBRARY_PATH="$PWD/tests/bin/Debug/net48" xvfb-run -a dotnet test tests/Bridaza.Transmit.Tests.csproj --no-build "$@"

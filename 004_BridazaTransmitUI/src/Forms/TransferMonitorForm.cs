@@ -10,8 +10,8 @@ namespace Bridaza.Transmit.UI.Forms
 {
     /// <summary>
     /// The transfer monitor: one row per system and direction with its status, progress, counts
-    /// and last message, and Start/Stop for the selected row. Tasks are named sysId_d (download).
-    /// The tasks in startArg ("a_d|b_d") start when the page opens.
+    /// and last message, and Start/Stop for the selected row. Tasks are named sysId_u (upload) and
+    /// sysId_d (download); the tasks in startArg ("a_u|a_d") start when the page opens.
     /// </summary>
     public partial class TransferMonitorForm : BaseForm
     {
@@ -33,6 +33,7 @@ namespace Bridaza.Transmit.UI.Forms
             foreach (string systemName in model.CurrentSystemNameList)
             {
                 string title = model.GetTranserMonitor(systemName).SystemTitle;
+                lvTasks.Items.Add(new ListViewItem(new string[] { title, "上传", "", "", "", "", "", "" }) { Tag = systemName + "_u" });
                 lvTasks.Items.Add(new ListViewItem(new string[] { title, "下载", "", "", "", "", "", "" }) { Tag = systemName + "_d" });
             }
             if (lvTasks.Items.Count > 0)
@@ -60,6 +61,7 @@ namespace Bridaza.Transmit.UI.Forms
             }
             switch (taskName.Substring(i))
             {
+                case "_u": return system.UploadTransferMonitor;
                 case "_d": return system.DownloadTransferMonitor;
                 default: return null;
             }
@@ -82,9 +84,19 @@ namespace Bridaza.Transmit.UI.Forms
             {
                 return;
             }
-            WebServiceRecvHelper recvHelper = new WebServiceRecvHelper();
-            recvHelper.MessageProducted += helper_MessageProducted;
-            Thread thread = new Thread(recvHelper.DownloadCoreProcess);
+            Thread thread;
+            if (item.MonitorTransferType == TransferType.Download)
+            {
+                WebServiceRecvHelper recvHelper = new WebServiceRecvHelper();
+                recvHelper.MessageProducted += helper_MessageProducted;
+                thread = new Thread(recvHelper.DownloadCoreProcess);
+            }
+            else
+            {
+                WebServiceSendHelper sendHelper = new WebServiceSendHelper();
+                sendHelper.MessageProducted += helper_MessageProducted;
+                thread = new Thread(sendHelper.UploadCoreProcess);
+            }
             thread.IsBackground = true;
             thread.Name = taskName;
             thread.Start(item);
