@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using Bridaza.Transmit.Model;
 
@@ -21,6 +22,25 @@ namespace Bridaza.Transmit.UI.Forms
             {
                 h(sender, e);
             }
+        }
+
+        /// <summary>
+        /// Shows an outcome on the page's message label and passes it on as a log message.
+        /// </summary>
+        protected void ShowResult(Label label, bool success, string message)
+        {
+            label.ForeColor = success ? Color.Green : Color.Red;
+            label.Text = message;
+            OnMessageProducted(this, new MessageProductedEventArgs(success ? MessageLevelEnum.INFO : MessageLevelEnum.Warn, message));
+        }
+
+        /// <summary>
+        /// Why a call failed: its Data where that holds the text, else its FailReason.
+        /// </summary>
+        protected static string Reason(ResultInfo result)
+        {
+            string data = Convert.ToString(result.Data);
+            return string.IsNullOrEmpty(data) ? result.FailReason : data;
         }
 
         protected void OnParamsChanged(object sender, ParamsChangedEventArgs e)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 using Bridaza.Transmit.Configuration;
 using Bridaza.Transmit.Model;
@@ -97,25 +96,18 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
             string error = CheckDirectories(items);
             if (error != null)
             {
-                ShowResult(false, error);
+                ShowResult(lblMessage, false, error);
                 return;
             }
             Dictionary<ConfigNames, object> config = ConfigHelper.getConfig();
             if (config == null || !ConfigureHelper.UpdateSettingValue("/Settings/CustomDirectory", JsonHelper.SerializeObject(items)))
             {
-                ShowResult(false, "报文目录保存失败。");
+                ShowResult(lblMessage, false, "报文目录保存失败。");
                 return;
             }
             config[ConfigNames.LIST_CUSTOM_DIRECTORY] = items;
             ConfigHelper.SetConfigDictionary(config);
-            ShowResult(true, "报文目录已保存，传输任务下次启动时使用。");
-        }
-
-        private void ShowResult(bool success, string message)
-        {
-            lblMessage.ForeColor = success ? Color.Green : Color.Red;
-            lblMessage.Text = message;
-            OnMessageProducted(this, new MessageProductedEventArgs(success ? MessageLevelEnum.INFO : MessageLevelEnum.Warn, message));
+            ShowResult(lblMessage, true, "报文目录已保存，传输任务下次启动时使用。");
         }
     }
 }

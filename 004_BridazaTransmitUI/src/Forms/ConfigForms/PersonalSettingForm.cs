@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 using Bridaza.Transmit.Business;
 using Bridaza.Transmit.Configuration;
@@ -54,19 +53,6 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
             }
         }
 
-        private void ShowResult(bool success, string message)
-        {
-            lblMessage.ForeColor = success ? Color.Green : Color.Red;
-            lblMessage.Text = message;
-            OnMessageProducted(this, new MessageProductedEventArgs(success ? MessageLevelEnum.INFO : MessageLevelEnum.Warn, message));
-        }
-
-        private static string Reason(ResultInfo result)
-        {
-            string data = Convert.ToString(result.Data);
-            return string.IsNullOrEmpty(data) ? result.FailReason : data;
-        }
-
         private void btnBrowsePfx_Click(object sender, EventArgs e)
         {
             using (OpenFileDialog dialog = new OpenFileDialog())
@@ -92,10 +78,10 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
             }
             if (!result.Success)
             {
-                ShowResult(false, "添加账户失败：" + Reason(result));
+                ShowResult(lblMessage, false, "添加账户失败：" + Reason(result));
                 return;
             }
-            ShowResult(true, "账户添加成功。");
+            ShowResult(lblMessage, true, "账户添加成功。");
             // The configured systems get their monitors now that the configuration can be fetched.
             new MainFrameBiz().initSystemTransferMonitors();
             RefreshAccounts();
@@ -107,16 +93,16 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
         {
             if (lstAccounts.SelectedItem == null)
             {
-                ShowResult(false, "请选择要删除的账户。");
+                ShowResult(lblMessage, false, "请选择要删除的账户。");
                 return;
             }
             if (!ConfigureHelper.candel())
             {
-                ShowResult(false, "传输任务正在运行，不能删除账户。");
+                ShowResult(lblMessage, false, "传输任务正在运行，不能删除账户。");
                 return;
             }
             ResultInfo result = ConfigureHelper.deleteAccount(lstAccounts.SelectedItem.ToString());
-            ShowResult(result.Success, result.Success ? "账户已删除。" : "删除账户失败：" + Reason(result));
+            ShowResult(lblMessage, result.Success, result.Success ? "账户已删除。" : "删除账户失败：" + Reason(result));
             RefreshAccounts();
         }
 
@@ -125,7 +111,7 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
             new TransferMonitorBiz().ReInputICPassword(txtIcPassword.Text);
             txtIcPassword.Text = "";
             bool isSet = TransferMonitorManageModel.GetSingletonInstance().ICCardPassword.Length == 8;
-            ShowResult(isSet, isSet ? "IC卡密码已设置。" : "IC卡密码须为8位，已清除。");
+            ShowResult(lblMessage, isSet, isSet ? "IC卡密码已设置。" : "IC卡密码须为8位，已清除。");
         }
 
         private void btnLogPath_Click(object sender, EventArgs e)
@@ -133,11 +119,11 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
             try
             {
                 ConfigureHelper.ChangeCustomLogPathSetting(txtLogPath.Text.Trim());
-                ShowResult(true, "日志目录已保存。");
+                ShowResult(lblMessage, true, "日志目录已保存。");
             }
             catch (Exception ex)
             {
-                ShowResult(false, "日志目录保存失败：" + ex.Message);
+                ShowResult(lblMessage, false, "日志目录保存失败：" + ex.Message);
             }
         }
 
@@ -149,7 +135,7 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
                 names.Add(mi.ShowName);
             }
             bool saved = ConfigureHelper.UpdateSettingValue("/Settings/AutoRunTasks", string.Join(",", names.ToArray()));
-            ShowResult(saved, saved ? "自动启动设置已保存。" : "自动启动设置保存失败。");
+            ShowResult(lblMessage, saved, saved ? "自动启动设置已保存。" : "自动启动设置保存失败。");
         }
     }
 }

@@ -54,8 +54,7 @@ namespace Bridaza.Transmit.UI.Forms.ConfigForms
             }
 
             ResultInfo pfxResult = CertificateHelper.checkPfx(account.name, account.pfxPath, account.pfxPassword);
-            string pfxReason = Convert.ToString(pfxResult.Data);
-            AddLine(pfxResult.Success, "证书", pfxResult.Success ? "有效" : (string.IsNullOrEmpty(pfxReason) ? pfxResult.FailReason : pfxReason));
+            AddLine(pfxResult.Success, "证书", pfxResult.Success ? "有效" : Reason(pfxResult));
 
             Dictionary<ConfigNames, object> config = ConfigHelper.getConfig();
             AddLine(config != null, "配置", config != null ? "版本 " + ConfigHelper.GetVersion() : "没有获取到配置");
