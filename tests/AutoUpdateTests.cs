@@ -103,10 +103,19 @@ namespace Bridaza.Transmit.Tests
             Assert.Equal("1", local.SelectSingleNode("FileList/FileItem[@Name='b']/Version").InnerText);
             Assert.False(Directory.Exists(Path.Combine(app, "update", "temp")));
             Assert.Equal("0", Flag());
+
+            // a new version whose files are all current: recorded, and the main program released
+            File.WriteAllText(Path.Combine(Remote, "VersionInfo.xml"), FileList("2.1", Item("a", "a.txt", "", "2"), Item("b", "b.xml", "Config\\", "1")));
+            using (AutoUpdateForm updater = NewUpdater("2", null))
+            {
+                updater.waitForUpdate(null, Stubs.Tick());
+            }
+            Assert.Contains("Version=\"2.1\"", File.ReadAllText(ConfigHelper.LocalConfigFilePath));
+            Assert.Equal("0", Flag());
         }
 
         [Fact]
-        public void FailedUpdateLeavesOldFilesAndWaitsAgain()
+        public void FailedUpdateLeavesOldFilesAndReleasesTheMainProgram()
         {
             File.WriteAllText(Path.Combine(Remote, "a.txt"), "a v3");
             File.WriteAllText(Path.Combine(Remote, "VersionInfo.xml"), FileList("3.0", Item("a", "a.txt", "", "3"), Item("gone", "missing.txt", "", "1")));
@@ -114,13 +123,14 @@ namespace Bridaza.Transmit.Tests
             using (AutoUpdateForm updater = NewUpdater("2", FileList("1.0", Item("a", "a.txt", "", "1"))))
             {
                 updater.waitForUpdate(null, Stubs.Tick());
-                Assert.Equal("2", Flag());
+                Assert.Equal("0", Flag());
                 Assert.Equal("a v1", File.ReadAllText(Path.Combine(app, "a.txt")));
                 Assert.Contains("Version=\"1.0\"", File.ReadAllText(ConfigHelper.LocalConfigFilePath));
 
+                SetFlag("2");
                 File.WriteAllText(Path.Combine(Remote, "VersionInfo.xml"), FileList("3.0", Item("a", "a.txt", "..\\..\\", "3")));
                 updater.waitForUpdate(null, Stubs.Tick());
-                Assert.Equal("2", Flag());
+                Assert.Equal("0", Flag());
                 Assert.False(File.Exists(Path.Combine(app, "..", "a.txt")));
             }
         }

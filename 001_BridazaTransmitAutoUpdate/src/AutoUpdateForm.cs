@@ -137,15 +137,16 @@ namespace Bridaza.Transmit.AutoUpdate
                     List<ComponentVersionEntity> list = GetDownLoadComponent(ConfigHelper.RemoteConfigFilePath, ConfigHelper.LocalConfigFilePath);
                     logger.Info("本版本需要更新的组件共{" + (list == null ? 0 : list.Count) + "}个");
                     QueueHelper.AddConsoleEnqueue("本版本需要更新的组件共{" + (list == null ? 0 : list.Count) + "}个");
-                    if (list == null || list.Count < 1)
+                    if (list == null)
                     {
                         logger.Error("list为空,获取要更新的文件列表失败");
-                        QueueHelper.AddConsoleEnqueue("获取要更新的文件个数为0,获取要更新的文件列表失败");
-                        setAutoUpdateValue(Convert.ToString(2));
+                        QueueHelper.AddConsoleEnqueue("获取要更新的文件列表失败");
+                        setAutoUpdateValue(Convert.ToString(0));
+                        WindowsFormHelper.RunWindowsForm(ConfigHelper.WindowsProcessName);
                     }
                     else
                     {
-                        //循环开始下载，并替换主程序文件
+                        //循环开始下载，并替换主程序文件（无变动组件时只记录新版本）
                         if (UpdateFile(list))
                         {
                             logger.Info("更新完成");
@@ -163,7 +164,8 @@ namespace Bridaza.Transmit.AutoUpdate
                         {
                             logger.Info("更新失败");
                             QueueHelper.AddConsoleEnqueue("更新失败");
-                            setAutoUpdateValue(Convert.ToString(2));
+                            setAutoUpdateValue(Convert.ToString(0));
+                            WindowsFormHelper.RunWindowsForm(ConfigHelper.WindowsProcessName);
                         }
                     }
                 }
@@ -288,7 +290,7 @@ namespace Bridaza.Transmit.AutoUpdate
         private bool UpdateFile(List<ComponentVersionEntity> listComponent)
         {
             bool tag = true;
-            if (listComponent != null && listComponent.Count > 0)
+            if (listComponent != null)
             {
                 try
                 {
@@ -406,7 +408,10 @@ namespace Bridaza.Transmit.AutoUpdate
                         xmlDoclocal.Save(ConfigHelper.LocalConfigFilePath);
                     }
 
-                    System.IO.Directory.Delete(tempfolder, true);
+                    if (System.IO.Directory.Exists(tempfolder))
+                    {
+                        System.IO.Directory.Delete(tempfolder, true);
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -202,21 +202,21 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 				fileInfo.Directory.Create();
 			}
 			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(strUrl);
-			HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-			_ = httpWebResponse.ContentLength;
-			Stream responseStream = httpWebResponse.GetResponseStream();
-			Stream stream = new FileStream(strLocalName, FileMode.Create);
-			long num = 0L;
-			byte[] array = new byte[1024];
-			int num2 = responseStream.Read(array, 0, array.Length);
-			while (num2 > 0)
+			using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+			using (Stream responseStream = httpWebResponse.GetResponseStream())
+			using (Stream stream = new FileStream(strLocalName, FileMode.Create))
 			{
-				num = (long)num2 + num;
-				stream.Write(array, 0, num2);
-				num2 = responseStream.Read(array, 0, array.Length);
+				_ = httpWebResponse.ContentLength;
+				long num = 0L;
+				byte[] array = new byte[1024];
+				int num2 = responseStream.Read(array, 0, array.Length);
+				while (num2 > 0)
+				{
+					num = (long)num2 + num;
+					stream.Write(array, 0, num2);
+					num2 = responseStream.Read(array, 0, array.Length);
+				}
 			}
-			stream.Close();
-			responseStream.Close();
 		}
 	}
 }
@@ -348,7 +348,7 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 					{
 						logger.Info("准备关闭窗体程序，进程为：" + windowsProcessName);
 						QueueHelper.AddConsoleEnqueue("准备关闭窗体程序,进程为：" + windowsProcessName);
-						if (!process.CloseMainWindow())
+						if (!process.CloseMainWindow() || !process.WaitForExit(30000))
 						{
 							process.Kill();
 						}
@@ -468,13 +468,14 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 	{
 		public static XmlDocument LoadRemoteXml(string strXmlUrl)
 		{
-			HttpWebResponse httpWebResponse = (HttpWebResponse)WebRequest.Create(strXmlUrl).GetResponse();
-			Stream responseStream = httpWebResponse.GetResponseStream();
-			XmlDocument xmlDocument = new XmlDocument();
-			xmlDocument.XmlResolver = null;
-			xmlDocument.Load(responseStream);
-			httpWebResponse.Close();
-			return xmlDocument;
+			using (HttpWebResponse httpWebResponse = (HttpWebResponse)WebRequest.Create(strXmlUrl).GetResponse())
+			using (Stream responseStream = httpWebResponse.GetResponseStream())
+			{
+				XmlDocument xmlDocument = new XmlDocument();
+				xmlDocument.XmlResolver = null;
+				xmlDocument.Load(responseStream);
+				return xmlDocument;
+			}
 		}
 
 		public static XmlDocument LoadXml(string strXmlPath)
