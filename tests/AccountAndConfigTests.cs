@@ -29,6 +29,8 @@ namespace Bridaza.Transmit.Tests
             Account account = ConfigureHelper.loadSimpleAccount();
             Assert.Equal(File.ReadAllBytes(Stubs.Pfx), File.ReadAllBytes(account.pfxPath));
             Assert.Contains("<Name>demo</Name>", File.ReadAllText(ConfigureHelper.ACOUNT_CONFIGURE_PATH));
+            Assert.DoesNotContain(Stubs.Password, File.ReadAllText(ConfigureHelper.ACOUNT_CONFIGURE_PATH));
+            Assert.DoesNotContain(Stubs.PfxPassword, File.ReadAllText(ConfigureHelper.ACOUNT_CONFIGURE_PATH));
         }
 
         [Fact]

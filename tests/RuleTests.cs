@@ -107,6 +107,24 @@ namespace Bridaza.Transmit.Tests
             Assert.Equal("first", File.ReadAllText(Path.Combine(unzipped, "x.txt")));
             Assert.Equal("second", File.ReadAllText(Path.Combine(unzipped, "x(1).txt")));
 
+            // a smaller archive over the larger one leaves none of it behind
+            Assert.True(ZipHelper.ZipFile(Path.Combine(folder, "a", "x.txt"), zip).Success);
+            using (ZipArchive archive = ZipFile.OpenRead(zip))
+            {
+                Assert.Equal(new[] { "x.txt" }, archive.Entries.Select(entry => entry.FullName));
+            }
+
+            // a file in a folder that has no entry of its own
+            string nested = Path.Combine(folder, "nested.zip");
+            using (ZipArchive archive = ZipFile.Open(nested, ZipArchiveMode.Create))
+            using (StreamWriter writer = new StreamWriter(archive.CreateEntry("sub/y.txt").Open()))
+            {
+                writer.Write("inner");
+            }
+            result = ZipHelper.UnzipFile(nested, Path.Combine(folder, "nested"));
+            Assert.True(result.Success, result.FailReason);
+            Assert.Equal("inner", File.ReadAllText(Path.Combine(folder, "nested", "sub", "y.txt")));
+
             string evil = Path.Combine(folder, "evil.zip");
             using (ZipArchive archive = ZipFile.Open(evil, ZipArchiveMode.Create))
             using (StreamWriter writer = new StreamWriter(archive.CreateEntry("../escaped.txt").Open()))

@@ -79,6 +79,11 @@ namespace IcSignSM2
         public static Bridaza.Transmit.Utils.IcSign.ResultType signData(string passwd, string inputData)
         {
             uint ret = WSSPSecureAPISM2.SpcInitEnvEx();
+            if (ret != 0)
+            {
+                WSSPSecureAPISM2.SpcClearEnv();
+                return createErrResultType(ret);
+            }
 
             ResultType rt = new ResultType();
             // The PIN is checked before the certificate is read or anything is signed, so a wrong
@@ -86,6 +91,7 @@ namespace IcSignSM2
             ret = WSSPSecureAPISM2.SpcVerifyPIN(passwd);
             if (ret != 0)
             {
+                WSSPSecureAPISM2.SpcClearEnv();
                 rt.Result = false;
                 rt.addError("IC_CARD:密码不正确");
                 return rt;
@@ -97,6 +103,7 @@ namespace IcSignSM2
             // because the serial is returned to the caller next to the signature.
             if (ret != 0 || szCertSerial == string.Empty)
             {
+                WSSPSecureAPISM2.SpcClearEnv();
                 rt.Result = false;
                 rt.addError("IC_CARD:读取卡证书序号失败！");
                 return rt;
@@ -109,10 +116,14 @@ namespace IcSignSM2
             ret = WSSPSecureAPI.SpcSignDataNoHash(Convert.FromBase64String(inputData), out szSignature, out pucCert);
             if (ret != 0)
             {
+                WSSPSecureAPISM2.SpcClearEnv();
                 rt.Result = false;
                 rt.addError("IC_CARD:加签失败！");
                 return rt;
             }
+
+            // A failure while clearing the environment fails the whole call, as elsewhere here.
+            ret = WSSPSecureAPISM2.SpcClearEnv();
 
             if (ret != 0)
             {

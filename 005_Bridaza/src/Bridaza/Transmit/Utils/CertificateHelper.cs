@@ -44,7 +44,7 @@ namespace Bridaza.Transmit.Utils
         /** 读取加载私钥文件 */
         private static Pkcs12Store loadPfx(String pfxPath, String pfxPassword)
         {
-            using (FileStream pfxFileStream = new FileStream(pfxPath, FileMode.Open))
+            using (FileStream pfxFileStream = new FileStream(pfxPath, FileMode.Open, FileAccess.Read))
             {
                 Pkcs12Store store = new Pkcs12StoreBuilder().Build();
                 try

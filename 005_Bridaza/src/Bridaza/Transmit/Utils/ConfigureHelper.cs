@@ -237,6 +237,8 @@ namespace Bridaza.Transmit.Utils
             catch (Exception e)
             {
                 log.Error("存入账户数据失败，错误信息" + e.Message);
+                // 内存中的账户列表已改动，下次从文件重新读取
+                accountList = null;
                 result.Success = false;
                 result.Data = "存入账户数据失败。";
                 return result;
@@ -249,11 +251,11 @@ namespace Bridaza.Transmit.Utils
             XmlNode name = xmlDocument.CreateElement("Name");
             name.InnerText = account.name;
             XmlNode password = xmlDocument.CreateElement("Password");
-            password.InnerText = account.password;
+            password.InnerText = Protect(account.password);
             XmlNode pfxName = xmlDocument.CreateElement("PfxName");
             pfxName.InnerText = account.pfxName;
             XmlNode pfxPassword = xmlDocument.CreateElement("PfxPassword");
-            pfxPassword.InnerText = account.pfxPassword;
+            pfxPassword.InnerText = Protect(account.pfxPassword);
             node.AppendChild(name);
             node.AppendChild(password);
             node.AppendChild(pfxName);
@@ -276,12 +278,39 @@ namespace Bridaza.Transmit.Utils
 
                 Account account = new Account();
                 account.name = nameNode.InnerText.Trim();
-                account.password = passwordNode.InnerText.Trim();
+                account.password = Unprotect(passwordNode.InnerText.Trim());
                 account.pfxName= pfxName.InnerText.Trim();
-                account.pfxPassword = pfxPassword.InnerText.Trim();
+                account.pfxPassword = Unprotect(pfxPassword.InnerText.Trim());
                 accountList.Add(account);
             }
             return accountList;
+        }
+
+        /// <summary>
+        /// 密码以当前Windows用户的数据保护（DPAPI）加密后存入账户文件
+        /// </summary>
+        private static string Protect(string text)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(text), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// 解密账户文件中的密码；早先以明文存入的密码原样返回
+        /// </summary>
+        private static string Unprotect(string text)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
+            }
+            catch (FormatException)
+            {
+                return text;
+            }
+            catch (CryptographicException)
+            {
+                return text;
+            }
         }
 
 

@@ -89,10 +89,10 @@ namespace Bridaza.Transmit.Utils {
 				if (System.IO.File.Exists(dest)) {
 					this.DeleteFileCustom(dest, sender);
 				}
-				// The source is deleted before the temp copy is renamed, so if Move then throws,
-				// only the .tmp file holds the data.
-				this.DeleteFileCustom(source, sender);
+				// The temp copy is renamed before the source is deleted, so if Move throws, the
+				// source still holds the data.
 				System.IO.File.Move(tmpfile, dest);
+				this.DeleteFileCustom(source, sender);
 			}
 		}
 	}

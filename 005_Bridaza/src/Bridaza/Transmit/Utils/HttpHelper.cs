@@ -18,7 +18,7 @@ namespace Bridaza.Transmit.Utils
 
 
             try {
-                ServicePointManager.ServerCertificateValidationCallback +=
+                ServicePointManager.ServerCertificateValidationCallback =
                   new System.Net.Security.RemoteCertificateValidationCallback(
                      WebServiceCryptographyHelper.RemoteCertificateValidate);
 
@@ -53,7 +53,7 @@ namespace Bridaza.Transmit.Utils
         {
             try
             {
-                ServicePointManager.ServerCertificateValidationCallback +=
+                ServicePointManager.ServerCertificateValidationCallback =
                   new System.Net.Security.RemoteCertificateValidationCallback(
                      WebServiceCryptographyHelper.RemoteCertificateValidate);
 
@@ -91,7 +91,7 @@ namespace Bridaza.Transmit.Utils
 
         public static ResultInfo HttpPost2(string Url, string postDataStr) {
 
-            ServicePointManager.ServerCertificateValidationCallback +=
+            ServicePointManager.ServerCertificateValidationCallback =
                 new System.Net.Security.RemoteCertificateValidationCallback(
                     WebServiceCryptographyHelper.RemoteCertificateValidate);
 

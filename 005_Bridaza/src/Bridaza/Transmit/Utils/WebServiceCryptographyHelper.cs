@@ -44,7 +44,7 @@ namespace Bridaza.Transmit.Utils
                 // lockHolder; any other code locking the same public object also waits here.
                 lock (lockHolder)
                 {
-                    using (FileStream fs = new FileStream(pfxFileFullName, FileMode.Open))
+                    using (FileStream fs = new FileStream(pfxFileFullName, FileMode.Open, FileAccess.Read))
                     {
                         Pkcs12Store store = new Pkcs12StoreBuilder().Build();
                         // A wrong password or a damaged file throws here, and the catch below

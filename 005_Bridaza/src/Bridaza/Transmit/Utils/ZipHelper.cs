@@ -42,9 +42,9 @@ namespace Bridaza.Transmit.Utils
 
             try
             {
-                // OpenOrCreate does not truncate; if an older, larger file exists at this path,
-                // its trailing bytes stay after the new archive ends.
-                using (FileStream s = new FileStream(targetZipFileFullName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                // Create truncates a file already at this path, so nothing of it stays after the
+                // new archive ends.
+                using (FileStream s = new FileStream(targetZipFileFullName, FileMode.Create, FileAccess.ReadWrite))
                 {
                     using (ZipOutputStream zipStream = new ZipOutputStream(s))
                     {
@@ -70,12 +70,16 @@ namespace Bridaza.Transmit.Utils
                             //如果有重复文件名，压缩时重命名
                             if (fileNames.ContainsKey(fileNameWithoutExt))
                             {
-                                fileNames[fileNameWithoutExt]++;
                                 // Duplicate names are numbered from 1: a second "a.txt" becomes
                                 // "a(1).txt" and a third "a(2).txt". The counter starts at 0 on
-                                // the first occurrence. A name generated this way can still
-                                // collide with a real file of that name later in the list.
-                                zipEntryName = string.Format("{0}({1}){2}", entryName, fileNames[fileNameWithoutExt], attachTypExtension);
+                                // the first occurrence. A number whose name is already taken is
+                                // skipped, and the generated name is recorded like a real one.
+                                do
+                                {
+                                    fileNames[fileNameWithoutExt]++;
+                                    zipEntryName = string.Format("{0}({1}){2}", entryName, fileNames[fileNameWithoutExt], attachTypExtension);
+                                } while (fileNames.ContainsKey(zipEntryName));
+                                fileNames[zipEntryName] = 0;
                             }
                             else
                             {
@@ -88,14 +92,18 @@ namespace Bridaza.Transmit.Utils
                                 zipStream.PutNextEntry(packageZipEntry);
 
                                 byte[] buffer = new byte[BUFFER_SIZE];
-                                int readBufferLen = 0;
+                                long readBufferLen = 0;
                                 long bigFileLength = fs.Length;
 
                                 // If Read returns 0 before fs.Length is reached (the file shrank),
-                                // this loop never ends.
+                                // the loop ends with what was read.
                                 while (readBufferLen < bigFileLength)
                                 {
                                     int len = fs.Read(buffer, 0, BUFFER_SIZE);
+                                    if (len == 0)
+                                    {
+                                        break;
+                                    }
                                     readBufferLen += len;
                                     zipStream.Write(buffer, 0, len);
                                 }
@@ -207,6 +215,9 @@ namespace Bridaza.Transmit.Utils
                                 throw new IOException(string.Format("压缩包条目{0}超出解压目录", theEntry.Name));
                             }
 
+                            // An archive need not hold an entry for each folder, so the file's own
+                            // folder is created here.
+                            Directory.CreateDirectory(Path.GetDirectoryName(newFileFullName));
                             using (FileStream fileStream = new FileStream(newFileFullName, FileMode.Create, FileAccess.Write, FileShare.None, BUFFER_SIZE, FileOptions.WriteThrough))
                             {
                                 byte[] data = new byte[BUFFER_SIZE];
