@@ -63,6 +63,21 @@ namespace Bridaza.Transmit.Tests
             string root = (string)config[ConfigNames.STRING_ROOT_DIRECTORY];
             Assert.Equal(root + "\\decl\\InBox\\", model.GetTranserMonitor("decl").DownloadTransferMonitor.RecvPathDownload);
             Assert.Equal(custom + "/in\\", model.GetTranserMonitor("cargo").DownloadTransferMonitor.RecvPathDownload);
+
+            // a new version whose configuration can't be fetched is tried again on the next tick
+            int reloaded = ConfigHelper.VersionCount;
+            try
+            {
+                File.WriteAllText(configFile, "{\"version\": \"3\", \"configs\": null}");
+                MainFrameBiz.ConfigUpdateTask(null, null);
+                Assert.Equal("2", ConfigHelper.GetVersion());
+                Assert.Equal(reloaded, ConfigHelper.VersionCount);
+                Assert.NotNull(ConfigHelper.getConfig());
+            }
+            finally
+            {
+                File.WriteAllText(configFile, original);
+            }
         }
 
         [Fact]

@@ -122,8 +122,12 @@ namespace Bridaza.Transmit.Business
             }
 
             Dictionary<ConfigNames, Object> newConfigDictionary = ConfigHelper.getNewConfig();
-            // The new version is stored before the new dictionary; a failure between the two calls
-            // leaves the version updated but the old config in place.
+            // A configuration that could not be fetched leaves the old version and config in
+            // place, so the next tick tries again.
+            if (newConfigDictionary == null)
+            {
+                return;
+            }
             ConfigHelper.SetVersionNo(newVersion);
 
             ConfigHelper.SetConfigDictionary(newConfigDictionary);

@@ -15,6 +15,8 @@ namespace Bridaza.Transmit.Business
     {
         private Log4netHelper log = Log4netHelper.GetLog4netHelper(typeof(TransferMonitorBiz));
 
+        private static readonly object refreshLock = new object();
+
         /// <summary>
         /// 获取传输业务模型单实例
         /// </summary>
@@ -35,8 +37,8 @@ namespace Bridaza.Transmit.Business
             // otherwise reports success at once.
             if (TransferMonitorManageModel.RunningParametersVersion != ConfigHelper.VersionCount)
             {
-                // Locks a new local object, so two threads can refresh at the same time.
-                lock (result)
+                // One refresh at a time: the monitors and the version are shared by all callers.
+                lock (refreshLock)
                 {
                     Dictionary<ConfigNames, Object> configDictionary = ConfigHelper.getConfig();
                     if (configDictionary == null)
