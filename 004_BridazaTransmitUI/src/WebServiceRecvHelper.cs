@@ -98,12 +98,12 @@ namespace Bridaza.Transmit.UI
                                 filter[1] = new entityKeyValue
                                                 {key = "msgType", value = item.GetParentReference().PARAM_Msg_Type};
                                 enteWaitDownloadFileListResponse waitDownloadResponse = null;
-                                // A fresh service client is made for the first list fetch and
-                                // disposed right after. The refetch, download and confirm calls
-                                // below still use this same disposed instance.
+                                // A fresh service client is made for each scan, after the previous
+                                // one is disposed. The refetch, download and confirm calls below
+                                // use it, and the exits below dispose it.
+                                webServiceRecv.Dispose();
                                 webServiceRecv = new enteTransportRecvFilesService();
                                 waitDownloadResponse = webServiceRecv.waitDownloadList(enteLoginInfo, filter);
-                                webServiceRecv.Dispose();
                                 tryCountCurr = 0;
                                 item.EnqueueProcessMessage("列表拉取响应：{0},{1},{2}",
                                                            waitDownloadResponse.defaultResponse.respCode,
@@ -323,7 +323,7 @@ namespace Bridaza.Transmit.UI
                                 // This counter is also used by the list-fetch WebException
                                 // handling.
                                 tryCountCurr = 0;
-                                if (downloadOneFileResponse.defaultResponse.respCode == "0000")
+                                if (downloadOneFileResponse.defaultResponse != null && downloadOneFileResponse.defaultResponse.respCode == "0000")
                                 {
                                     item.EnqueueProcessMessage("下载文件响应：{0},{1},{2},{3}",
                                                            downloadOneFileResponse.defaultResponse.respCode,
@@ -478,6 +478,12 @@ namespace Bridaza.Transmit.UI
                                                                            downloadOneFileResponse.
                                                                                downloadFileInfo.fileFullName));
                                         }
+                                    }
+                                    else
+                                    {
+                                        // The file is not confirmed, so the service offers it again.
+                                        item.EnqueueProcessMessage(new ProcessMessageItem(MessageLevelEnum.ParsingError, "保存文件{0}失败：{1}",
+                                                                                          currFileTempPath, fileWriteResult.FailReason));
                                     }
                                 }
                                 else

@@ -356,7 +356,7 @@ namespace Bridaza.Transmit.UI.Forms
             // Archiving runs on every close, after the transfer tasks are given time to stop.
             // Choosing OK when it fails cancels the close so the log view can still be opened and
             // copied by hand; Cancel lets the program exit without the archive.
-            if (!this.storageLogToFile(1, ROWS_OF_AUTO_FILE_LOG))
+            if (!this.storageLogToFile(1, MainFrameForm.logMessagelist.Count))
             {
                 if (DialogResult.OK == MessageBox.Show("系统日志存档失败，是否点击“查看日志”进行手工复制保存？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
                 {
