@@ -173,12 +173,10 @@ namespace Bridaza.Transmit.Model
 
                 resultInfo.Success = true;
                 resultInfo.Data = "启动成功";
-                // The start time is recorded only when someone listens to onStarted; with no
-                // subscriber the state still switches to running but LastStartTime keeps its old
-                // value.
+                // The start time is recorded whether or not anyone listens to onStarted.
+                this.lastStartTime = DateTime.Now;
                 if (null != onStarted)
                 {
-                    this.lastStartTime = DateTime.Now;
                     onStarted(this);
                 }
             }
