@@ -22,9 +22,16 @@ namespace Bridaza.Transmit.Tests
             Directory.CreateDirectory(others);
             File.WriteAllText(Path.Combine(waiting, "m1.xml"), "<m>1</m>");
             using (ZipArchive zip = ZipFile.Open(Path.Combine(waiting, "pack.zip"), ZipArchiveMode.Create))
-            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("m2.xml").Open()))
             {
-                writer.Write("<m>2</m>");
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("m2.xml").Open()))
+                {
+                    writer.Write("<m>2</m>");
+                }
+                // a file in a folder that has no entry of its own
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry("sub/m3.xml").Open()))
+                {
+                    writer.Write("<m>3</m>");
+                }
             }
             File.WriteAllText(Path.Combine(others, "d1.xml"), "<d/>");
             string inBox = item.RecvPathDownload;
@@ -47,6 +54,7 @@ namespace Bridaza.Transmit.Tests
 
             Assert.Equal("<m>1</m>", File.ReadAllText(Path.Combine(inBox, "m1.xml")));
             Assert.Equal("<m>2</m>", File.ReadAllText(Path.Combine(inBox, "m2.xml")));
+            Assert.Equal("<m>3</m>", File.ReadAllText(Path.Combine(inBox, "m3.xml")));
             Assert.True(File.Exists(Path.Combine(others, "d1.xml")));
         }
     }

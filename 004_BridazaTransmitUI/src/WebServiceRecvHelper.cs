@@ -364,9 +364,8 @@ namespace Bridaza.Transmit.UI
                                                 currTempPath);
                                             if (fileWriteResult.Success)
                                             {
-                                                // The "*.*" pattern matches every entry in the
-                                                // extraction folder, including any subdirectories,
-                                                // not only files.
+                                                // The "*.*" pattern matches every file in the
+                                                // extraction folder and its subfolders.
                                                 List<string> currUnzipDownloadList =
                                                     CreateFileListOfPathrRecv(currTempPath, "*.*");
                                                 int currLoadedCount = ((List<string>) fileWriteResult.Data).Count;
@@ -633,14 +632,14 @@ namespace Bridaza.Transmit.UI
         }
 
         /// <summary>
-        /// Lists every file and directory entry under path. An empty or null pattern returns all
-        /// entries. A missing path makes the Directory call throw.
+        /// Lists every file under path and its subfolders. An empty or null pattern returns all
+        /// files. A missing path makes the Directory call throw.
         /// </summary>
         public static List<string> CreateFileListOfPathrRecv(string path, string searchPattern)
         {
             string[] allFoundFiles = string.IsNullOrEmpty(searchPattern)
-                                         ? Directory.GetFileSystemEntries(path)
-                                         : Directory.GetFileSystemEntries(path, searchPattern);
+                                         ? Directory.GetFiles(path, "*", SearchOption.AllDirectories)
+                                         : Directory.GetFiles(path, searchPattern, SearchOption.AllDirectories);
             List<string> tmp = new List<string>();
             tmp.AddRange(allFoundFiles);
             return tmp; 
