@@ -303,11 +303,7 @@ namespace Bridaza.Transmit.Utils
             {
                 return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(text), null, DataProtectionScope.CurrentUser));
             }
-            catch (FormatException)
-            {
-                return text;
-            }
-            catch (CryptographicException)
+            catch (Exception e) when (e is FormatException || e is CryptographicException)
             {
                 return text;
             }
