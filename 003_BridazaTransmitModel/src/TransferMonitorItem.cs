@@ -775,8 +775,8 @@ namespace Bridaza.Transmit.Model
                 addresult.Success = false;
                 addresult.FailReason = "报文类型！";
             }
-            // RootPath always ends in a backslash and so is never empty; this check never fails.
-            if (addresult.Success && (string.IsNullOrEmpty(this.RootPath)))
+            // RootPath always ends in a backslash, so the configured value is checked.
+            if (addresult.Success && (string.IsNullOrEmpty(this.param_RootPath)))
             {
                 addresult.Success = false;
                 addresult.FailReason = "未设置报文传输根目录！";
