@@ -441,6 +441,8 @@ namespace Bridaza.Transmit.UI.Forms
             }
         }
 
+        // One flush at a time, so two flushes never write the same rows and remove twice as many.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private bool storageLogToFile(int beginRowNumber, int endRowNumber)
         {
             StringBuilder csvSB = new StringBuilder();
@@ -448,9 +450,12 @@ namespace Bridaza.Transmit.UI.Forms
             int j = 0;
             // Row numbers are 1-based and inclusive: beginRowNumber 1 and endRowNumber 5000 copy
             // indexes 0 to 4999, stopping early if the list is shorter.
-            for (int i = beginRowNumber - 1; i < endRowNumber && i < MainFrameForm.logMessagelist.Count; i++, j++)
+            lock (lockobj)
             {
-                csvSB.AppendLine(this.formatLog(MainFrameForm.logMessagelist[i]));
+                for (int i = beginRowNumber - 1; i < endRowNumber && i < MainFrameForm.logMessagelist.Count; i++, j++)
+                {
+                    csvSB.AppendLine(this.formatLog(MainFrameForm.logMessagelist[i]));
+                }
             }
 
             //日志文件名称设置
