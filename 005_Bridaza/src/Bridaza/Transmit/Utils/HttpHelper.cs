@@ -62,6 +62,8 @@ namespace Bridaza.Transmit.Utils
                 request.Method = "POST";
 
                 request.ContentType = "application/json";
+                // A compressed reply is unpacked, and its Content-Encoding header dropped.
+                request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 StreamWriter writer = new StreamWriter(request.GetRequestStream());
                 writer.Write(postDataStr);
                 writer.Close();
@@ -76,6 +78,7 @@ namespace Bridaza.Transmit.Utils
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
                 string retString = reader.ReadToEnd();
                 reader.Close();
+                response.Close();
 
                 ResultInfo resultInfo = JsonConvert.DeserializeObject<ResultInfo>(retString);
 
