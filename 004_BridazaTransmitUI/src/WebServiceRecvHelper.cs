@@ -53,9 +53,9 @@ namespace Bridaza.Transmit.UI
             // is also used as the retry delay in the list-fetch handlers.
             item.RecvScanFrequency = 10000;
             var webServiceRecv = new enteTransportRecvFilesService();
-            // The handler is added with +=, so every call to this method attaches it once more to
-            // the process-wide ServicePointManager.
-            ServicePointManager.ServerCertificateValidationCallback+=WebServiceCryptographyHelper.RemoteCertificateValidate;
+            // The handler is set, not added, so starting the worker again does not attach it once
+            // more to the process-wide ServicePointManager.
+            ServicePointManager.ServerCertificateValidationCallback=WebServiceCryptographyHelper.RemoteCertificateValidate;
             // The certificate is loaded once, outside the loop. A failure here is only acted on
             // inside the loop, where it stops the worker.
             ResultInfo X509CertKeysPairResultInfo = WebServiceCryptographyHelper.GetX509CertKeysPair(

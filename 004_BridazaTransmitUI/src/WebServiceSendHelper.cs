@@ -47,7 +47,7 @@ namespace Bridaza.Transmit.UI
                 item.ChangeToStopStatus();
                 return;
             }
-            ServicePointManager.ServerCertificateValidationCallback += WebServiceCryptographyHelper.RemoteCertificateValidate;
+            ServicePointManager.ServerCertificateValidationCallback = WebServiceCryptographyHelper.RemoteCertificateValidate;
             ResultInfo X509CertKeysPairResultInfo = WebServiceCryptographyHelper.GetX509CertKeysPair(
                 "x", item.GetParentReference().PARAM_Cert_File_Path, item.GetParentReference().PARAM_Cert_Password);
             while (item.IsRunning && !item.IsTryStopping && !item.IsServerTryStopping)
