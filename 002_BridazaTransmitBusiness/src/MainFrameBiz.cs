@@ -85,13 +85,13 @@ namespace Bridaza.Transmit.Business
             Dictionary<ConfigNames, Object> configDictionary = ConfigHelper.getConfig();
 
             int updateIntervalSecond = 60;
-            if (configDictionary != null)
+            if (configDictionary != null && (int)configDictionary[ConfigNames.INT_PARAMETER_PULL_INTERVAL] > 0)
             {
                 updateIntervalSecond = (int)configDictionary[ConfigNames.INT_PARAMETER_PULL_INTERVAL];
             }
 
-            // Interval is in seconds from config, so 60 gives 60,000 ms; a value of 0 makes the
-            // Timer constructor throw.
+            // Interval is in seconds from config, so 60 gives 60,000 ms; a value of 0 or less,
+            // which the Timer refuses, keeps the 60 s default.
             configTimer = new System.Timers.Timer(updateIntervalSecond * 1000);
             configTimer.AutoReset = true;
             configTimer.Enabled = true;
@@ -108,7 +108,8 @@ namespace Bridaza.Transmit.Business
         {
             Dictionary<ConfigNames, Object> configDictionary = ConfigHelper.getConfig();
 
-            if (configDictionary != null)
+            // A value of 0 or less, which the Timer refuses, keeps the current interval.
+            if (configDictionary != null && (int)configDictionary[ConfigNames.INT_PARAMETER_PULL_INTERVAL] > 0)
             {
                 int updateIntervalSecond = (int)configDictionary[ConfigNames.INT_PARAMETER_PULL_INTERVAL];
                 configTimer.Interval = updateIntervalSecond * 1000;
