@@ -80,7 +80,13 @@ namespace Bridaza.Transmit.Utils
             }
 
             IEnumerator aliasEnum = store.Aliases.GetEnumerator();
-            aliasEnum.MoveNext();
+            // A key file with no entry fails like one that can't be loaded.
+            if (!aliasEnum.MoveNext())
+            {
+                result.Success = false;
+                result.Data = "加载私钥文件出错，请尝试重新导入或重新检测";
+                return result;
+            }
 
             string alias = aliasEnum.Current.ToString();
             AsymmetricKeyParameter privateKey = null;
