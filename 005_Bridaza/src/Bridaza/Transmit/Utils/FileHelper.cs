@@ -93,6 +93,12 @@ namespace Bridaza.Transmit.Utils {
 				// source still holds the data.
 				System.IO.File.Move(tmpfile, dest);
 				this.DeleteFileCustom(source, sender);
+				// DeleteFileCustom gives up quietly: a source that is still there fails the move,
+				// and its copy is taken back so the file is not kept twice.
+				if (System.IO.File.Exists(source)) {
+					System.IO.File.Delete(dest);
+					throw new System.IO.IOException("移动文件失败，源文件无法删除：" + source);
+				}
 			}
 		}
 	}
