@@ -13,7 +13,7 @@ bash stubs/make-keys.sh demo pfx12345 "$STUB_DATA"
 
 dotnet build Bridaza.sln
 # the IC-card library stand-in, beside the tests and beside the main program
-for dir in tests/bin/Debug/net48 004_BridazaTransmitUI/bin/Debug; do
+for dir in tests/bin/Debug/net48 Bridaza.Transmit.UI/bin/Debug; do
   gcc -shared -fPIC -o "$dir/libSPSecureAPI.so" stubs/SPSecureAPI.c
 done
 
