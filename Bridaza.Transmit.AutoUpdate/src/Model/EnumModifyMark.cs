@@ -1,0 +1,8 @@
+namespace Bridaza.Transmit.AutoUpdate.Model
+{
+	public enum EnumModifyMark
+	{
+		ADD,
+		MODIFY
+	}
+}
