@@ -36,25 +36,25 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 
 		static ConfigHelper()
 		{
-			ConfigHelper.MainUpdatePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			ConfigHelper.MainProcessPath = Path.GetFullPath(ConfigHelper.MainUpdatePath + "\\..") + Path.DirectorySeparatorChar;
-			ConfigHelper.AutoUpdateConfigPath = ConfigHelper.MainUpdatePath + "\\Config\\AutoUpdateConfig.xml";
-			ConfigHelper.ConfigFileName = "VersionInfo.xml";
-			ConfigHelper.LocalConfigFilePath = ConfigHelper.MainUpdatePath + "\\" + ConfigHelper.ConfigFileName;
-			ConfigHelper.DownloaderHttpUrl = ConfigHelper.getConfigValue("UpdateUrl");
-			ConfigHelper.RemoteConfigFilePath = ConfigHelper.DownloaderHttpUrl + "/" + ConfigHelper.ConfigFileName;
-			ConfigHelper.TimerInterval1 = ConfigHelper.getConfigValue("TimerInterval1");
-			ConfigHelper.TimerInterval2 = ConfigHelper.getConfigValue("TimerInterval2");
-			ConfigHelper.TimerInterval3 = ConfigHelper.getConfigValue("TimerInterval3");
-			ConfigHelper.ConsoleLineNum = ConfigHelper.getConfigValue("ConsoleLineNum");
-			ConfigHelper.WindowsProcessName = ConfigHelper.getConfigValue("WindowsProcessName");
-			ConfigHelper.WindowsProcessDir = ConfigHelper.getConfigValue("WindowsProcessDir");
-			ConfigHelper.WindowsServiceName = ConfigHelper.getConfigValue("WindowsServiceName");
+			MainUpdatePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			MainProcessPath = Path.GetFullPath(MainUpdatePath + "\\..") + Path.DirectorySeparatorChar;
+			AutoUpdateConfigPath = MainUpdatePath + "\\Config\\AutoUpdateConfig.xml";
+			ConfigFileName = "VersionInfo.xml";
+			LocalConfigFilePath = MainUpdatePath + "\\" + ConfigFileName;
+			DownloaderHttpUrl = getConfigValue("UpdateUrl");
+			RemoteConfigFilePath = DownloaderHttpUrl + "/" + ConfigFileName;
+			TimerInterval1 = getConfigValue("TimerInterval1");
+			TimerInterval2 = getConfigValue("TimerInterval2");
+			TimerInterval3 = getConfigValue("TimerInterval3");
+			ConsoleLineNum = getConfigValue("ConsoleLineNum");
+			WindowsProcessName = getConfigValue("WindowsProcessName");
+			WindowsProcessDir = getConfigValue("WindowsProcessDir");
+			WindowsServiceName = getConfigValue("WindowsServiceName");
 		}
 
 		public static string GetAutoUpdateVersion()
 		{
-			string autoUpdateUrl = ConfigHelper.getConfigValue("AutoUpdateUrl");
+			string autoUpdateUrl = getConfigValue("AutoUpdateUrl");
 			string result = string.Empty;
 			if (!string.IsNullOrEmpty(autoUpdateUrl))
 			{
@@ -90,9 +90,9 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 		private static string getConfigValue(string name)
 		{
 			string result = string.Empty;
-			if (File.Exists(ConfigHelper.AutoUpdateConfigPath))
+			if (File.Exists(AutoUpdateConfigPath))
 			{
-				string valueByKey = ConfigHelper.GetValueByKey(name, "Appsetting", ConfigHelper.AutoUpdateConfigPath);
+				string valueByKey = GetValueByKey(name, "Appsetting", AutoUpdateConfigPath);
 				if ("" != valueByKey)
 				{
 					result = valueByKey;

@@ -23,17 +23,14 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(strUrl);
 			using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
 			using (Stream responseStream = httpWebResponse.GetResponseStream())
-			using (Stream stream = new FileStream(strLocalName, FileMode.Create))
+			using (Stream fileStream = new FileStream(strLocalName, FileMode.Create))
 			{
-				_ = httpWebResponse.ContentLength;
-				long num = 0L;
-				byte[] array = new byte[1024];
-				int num2 = responseStream.Read(array, 0, array.Length);
-				while (num2 > 0)
+				byte[] buffer = new byte[1024];
+				int bytesRead = responseStream.Read(buffer, 0, buffer.Length);
+				while (bytesRead > 0)
 				{
-					num = (long)num2 + num;
-					stream.Write(array, 0, num2);
-					num2 = responseStream.Read(array, 0, array.Length);
+					fileStream.Write(buffer, 0, bytesRead);
+					bytesRead = responseStream.Read(buffer, 0, buffer.Length);
 				}
 			}
 		}

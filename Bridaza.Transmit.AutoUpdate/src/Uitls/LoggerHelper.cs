@@ -17,21 +17,21 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 				{
 					Directory.CreateDirectory(strLogPath);
 				}
-				int num = Directory.GetFiles(strLogPath).Length;
-				string text;
-				if (num > 0)
+				int fileCount = Directory.GetFiles(strLogPath).Length;
+				string logFile;
+				if (fileCount > 0)
 				{
-					text = strLogPath + "\\Log" + num.ToString() + ".txt";
-					if (File.ReadAllLines(text).Length > 50000)
+					logFile = strLogPath + "\\Log" + fileCount.ToString() + ".txt";
+					if (File.ReadAllLines(logFile).Length > 50000)
 					{
-						text = strLogPath + "\\Log" + checked(num + 1).ToString() + ".txt";
+						logFile = strLogPath + "\\Log" + (fileCount + 1).ToString() + ".txt";
 					}
 				}
 				else
 				{
-					text = strLogPath + "\\Log" + checked(num + 1).ToString() + ".txt";
+					logFile = strLogPath + "\\Log" + (fileCount + 1).ToString() + ".txt";
 				}
-				File.AppendAllText(text, stringBuilder.ToString());
+				File.AppendAllText(logFile, stringBuilder.ToString());
 			}
 			catch (Exception ex)
 			{

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 
 namespace Bridaza.Transmit.AutoUpdate.Uitls
 {
@@ -12,44 +11,32 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 
 		static QueueHelper()
 		{
-			QueueHelper.consoleQueue = new Queue<string>();
-			QueueHelper.lockObj = new object();
+			consoleQueue = new Queue<string>();
+			lockObj = new object();
 		}
 
 		public static void AddConsoleEnqueue(string str)
 		{
-			object obj = QueueHelper.lockObj;
-			Monitor.Enter(obj);
-			try
+			lock (lockObj)
 			{
-				if (QueueHelper.consoleQueue != null && QueueHelper.consoleQueue.Count > Convert.ToInt16(ConfigHelper.ConsoleLineNum))
+				if (consoleQueue != null && consoleQueue.Count > Convert.ToInt16(ConfigHelper.ConsoleLineNum))
 				{
-					QueueHelper.consoleQueue.Dequeue();
+					consoleQueue.Dequeue();
 				}
-				QueueHelper.consoleQueue.Enqueue(string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) + " 消息描述：" + str + "\r\n");
-			}
-			finally
-			{
-				Monitor.Exit(obj);
+				consoleQueue.Enqueue(string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) + " 消息描述：" + str + "\r\n");
 			}
 		}
 
 		public static string GetConsoleQueueStr()
 		{
-			string text = string.Empty;
-			object obj = QueueHelper.lockObj;
-			Monitor.Enter(obj);
-			try
+			string consoleText = string.Empty;
+			lock (lockObj)
 			{
-				foreach (string item in QueueHelper.consoleQueue)
+				foreach (string item in consoleQueue)
 				{
-					text += item;
+					consoleText += item;
 				}
-				return text;
-			}
-			finally
-			{
-				Monitor.Exit(obj);
+				return consoleText;
 			}
 		}
 	}

@@ -12,9 +12,9 @@ namespace Bridaza.Transmit.AutoUpdate.Uitls
 			try
 			{
 				Process process = new Process();
-				string text = ConfigHelper.MainProcessPath + windowsProcessName + ".exe";
-				logger.Info("窗体应用程序:" + text);
-				process.StartInfo.FileName = text;
+				string exePath = ConfigHelper.MainProcessPath + windowsProcessName + ".exe";
+				logger.Info("窗体应用程序:" + exePath);
+				process.StartInfo.FileName = exePath;
 				process.StartInfo.Arguments = ConfigHelper.GetValueByKey("MainProcessStartArgs", "Appsetting", ConfigHelper.AutoUpdateConfigPath);
 				process.Start();
 				logger.Info("窗体应用程序启动成功");
