@@ -7,7 +7,7 @@
  * SPC_PIN unset no card is in the reader, which the PIN check reports. The digest is SHA-1 of the
  * input, and the signature is SHA-1 of the certificate number followed by the digest: computed
  * from the input, but no real SM2 signature. Only the functions the client reaches are here
- * (SpcGetErrMsg is reached by no job: its AnsiBStr return can't be marshalled under Mono).
+ * (SpcGetErrMsg is not among them: its AnsiBStr return can't be marshalled under Mono).
  */
 #include <stdint.h>
 #include <stdlib.h>
