@@ -132,10 +132,10 @@ namespace Bridaza.Transmit.Utils
             byte[] bytes = new byte[file.Length];
             file.Read(bytes, 0, (int)file.Length);
             string data = Convert.ToBase64String(bytes);
-            string md533 = GetMD5WithString(data);
+            string md5Hash = GetMD5WithString(data);
             file.Close();
 
-            return md533;
+            return md5Hash;
         }
 
 
@@ -144,11 +144,11 @@ namespace Bridaza.Transmit.Utils
             byte[] data = Encoding.GetEncoding("utf-8").GetBytes(sDataIn);
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] OutBytes = md5.ComputeHash(data);
-            string mm1 = "";
+            string hexString = "";
             for (int i = 0; i < OutBytes.Length; i++) {
-                mm1 += OutBytes[i].ToString("x2");
+                hexString += OutBytes[i].ToString("x2");
             }
-            return mm1;
+            return hexString;
         }
     }
 }

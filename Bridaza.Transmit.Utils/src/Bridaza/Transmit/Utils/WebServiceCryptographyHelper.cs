@@ -259,10 +259,10 @@ namespace Bridaza.Transmit.Utils
             ISigner sig = SignerUtilities.GetSigner("SHA256withRSA");
             sig.Init(true, privateKey);
             //待签名数据
-            byte[] aa = Convert.FromBase64String(base64Hash);
+            byte[] hashBytes = Convert.FromBase64String(base64Hash);
             // The decoded hash bytes are hashed again by SHA256withRSA, so the signature covers
             // SHA-256 of the hash, not the hash itself.
-            sig.BlockUpdate(aa, 0, aa.Length);
+            sig.BlockUpdate(hashBytes, 0, hashBytes.Length);
             //签名操作
             byte[] sign = sig.GenerateSignature();
 
